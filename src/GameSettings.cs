@@ -1,0 +1,125 @@
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityStandardAssets.ImageEffects;
+
+public class GameSettings 
+{
+    public static Quality QualitySetting = Quality.Medium;
+    public static InputType InputType = InputType.Touch;
+    public static bool Vibration_Enabled = true;
+    
+    /// <summary>
+    /// Steps by value and wraps across the three levels: Low to -1 becomes High, High to +1 becomes
+    /// Low.
+    /// </summary>
+    public static void ChangeQuality(int value)
+    {
+        int quality = (int) QualitySetting;
+        quality += value;
+
+        if (quality > 2)
+        {
+            quality = 0;
+        }
+        if (quality < 0)
+        {
+            quality = 2;
+        }
+        QualitySetting = (Quality)quality;
+
+        // Saved under the same key and number that LoadUserPrefs reads back.
+        PlayerPrefs.SetInt("Quality", quality);
+
+        UpdateQualitySettings();
+    }
+
+    public static void toggleVibrations(bool enable)
+    {
+        {
+            Vibration_Enabled = enable;
+            PlayerPrefs.SetInt("Vibration", enable ? 1 : 0); 
+        };
+    }
+
+    public static void UpdateQualitySettings()
+    {
+        switch (QualitySetting)
+        {
+            case Quality.Low:
+                QualitySettings.SetQualityLevel(0);
+                // CameraController.gameplayCamera must already be set by its Awake, or this
+                // throws.
+                CameraController.gameplayCamera.GetComponent<Bloom>().enabled = false;
+                if (Cinematic.cinematicCam != null)
+                {
+                    Cinematic.cinematicCam.GetComponent<Bloom>().enabled = false;
+                }
+                break;
+            case Quality.Medium:
+                QualitySettings.SetQualityLevel(1);
+                CameraController.gameplayCamera.GetComponent<Bloom>().enabled = false;
+                if (Cinematic.cinematicCam != null)
+                {
+                    Cinematic.cinematicCam.GetComponent<Bloom>().enabled = false;
+                }
+                break;
+            // High leaves the Unity quality level as it was and only turns Bloom on.
+            case Quality.High:
+                CameraController.gameplayCamera.GetComponent<Bloom>().enabled = true;
+                if (Cinematic.cinematicCam != null)
+                {
+                    Cinematic.cinematicCam.GetComponent<Bloom>().enabled = true;
+                }
+                break;
+        }
+    }
+
+    public static void LoadUserPrefs()
+    {
+        // Defaults to 1 (Medium) and Touch on first run; the stored ints are cast without range
+        // checks.
+        QualitySetting = (Quality)PlayerPrefs.GetInt("Quality",1);
+        InputType = (InputType) PlayerPrefs.GetInt("InputType", 0);
+        Vibration_Enabled = PlayerPrefs.GetInt("Vibration", 1) == 1 ? true : false;
+        UpdateQualitySettings();
+        // Needs UIHandler.Instance to exist, so this must run after scene Awake calls.
+        UIHandler.Instance.UpdateOptionsUI();
+    }
+
+    public static void ChangeInput(int value)
+    {
+        {
+            int input = (int)InputType + value;
+            // Without a gyroscope only the first two input types cycle, so Gyroscope is skipped.
+            if (SystemInfo.supportsGyroscope)
+            {
+                if (input > 2)
+                {
+                    input = 0;
+                }
+
+                if (input < 0)
+                {
+                    input = 2;
+                }
+            }
+            else
+            {
+                if (input > 1)
+                {
+                    input = 0;
+                }
+
+                if (input < 0)
+                {
+                    input = 1;
+                }
+            }
+
+            InputType = (InputType) input;
+            PlayerPrefs.SetInt("InputType", input);
+            
+        }
+
+    }
+}
