@@ -1,0 +1,6 @@
+public enum InputType
+{
+    Touch,
+    Accelerometer,
+    Gyroscope
+}
