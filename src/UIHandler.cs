@@ -220,7 +220,7 @@ public class UIHandler : MonoBehaviour
 
     public void ToggleVibration(bool value)
     {
-        GameSettings.Vibration_Enabled = value;
+        GameSettings.toggleVibrations(value);
         UpdateOptionsUI();
     }
 
