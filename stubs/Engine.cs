@@ -171,6 +171,7 @@ namespace UnityEngine
                     Kill(c);
                 }
                 go.transform.SetParent(null);
+                go.transform.destroyed = true;
             }
             else if (obj is Component c)
             {
