@@ -14,7 +14,10 @@ using UnityStandardAssets.ImageEffects;
 
 public class Host
 {
+    // Assets, made once like the prefabs: they keep their state across scene loads.
     static GameObject[] levels;
+    static AudioMixer mixer;
+    static Material[] materials;
 
     public static void Main()
     {
@@ -78,8 +81,18 @@ public class Host
         }
         var tunnel = Child(levels[2], "Tunnel", new Vector3(0, 0, 50));
         tunnel.tag = "Tunnel";
-        Box(tunnel, new Vector3(0, 1.5f, 0), new Vector3(9, 3, 40), true);
+        Box(tunnel, new Vector3(0, 5, 0), new Vector3(9, 10, 40), true);
         Engine.prefabs = false;
+
+        mixer = new AudioMixer();
+        mixer.floats["BGMVolume"] = 0;
+        mixer.floats["SFXVolume"] = 0;
+        foreach (var name in new[] { "GamePlay", "Cinematic" })
+        {
+            mixer.snapshots.Add(new AudioMixerSnapshot { name = name, audioMixer = mixer });
+        }
+        mixer.current = mixer.snapshots[0];
+        materials = new Material[] { new Material { name = "Track" }, new ProceduralMaterial { name = "Snow" } };
     }
 
     /// <summary>
@@ -137,17 +150,10 @@ public class Host
         var curve = world.AddComponent<CurveModifier>();
         curve.enabled = false;
         curve.curveVector = new Vector3(10, -5, 0);
-        curve.mat = new Material[] { new Material { name = "Track" }, new ProceduralMaterial { name = "Snow" } };
+        curve.mat = materials;
 
         var audio = new GameObject("Audio");
         var audioManager = audio.AddComponent<AudioManager>();
-        var mixer = new AudioMixer();
-        mixer.floats["BGMVolume"] = 0;
-        mixer.floats["SFXVolume"] = 0;
-        foreach (var name in new[] { "GamePlay", "Cinematic" })
-        {
-            mixer.snapshots.Add(new AudioMixerSnapshot { name = name, audioMixer = mixer });
-        }
         audioManager.mixer = mixer;
         audioManager.PlayBGM = Sound(audio, "PlayBGM", 0);
         audioManager.Breeze = Sound(audio, "Breeze", 0);
@@ -160,7 +166,9 @@ public class Host
         var panels = new UIPanels();
         foreach (var field in typeof(UIPanels).GetFields())
         {
-            field.SetValue(panels, Child(ui, field.Name, new Vector3(0, 0, 0)));
+            var panel = Child(ui, field.Name, new Vector3(0, 0, 0));
+            panel.SetActive(field.Name == "MainMenu");
+            field.SetValue(panels, panel);
         }
         Set(handler, "UIPanels", panels);
         Set(handler, "gameplayUIElements", new GamePlayUIElements
@@ -329,15 +337,17 @@ public class Host
         }
         var playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => s.name + (s.pitch != 1 ? $" (pitch {s.pitch:0.00})" : ""));
         text.AppendLine("sounds playing: " + string.Join(", ", playing));
-        var mixer = AudioManager.Instance.mixer;
-        text.AppendLine($"mixer snapshot {mixer.current?.name}, " + string.Join(", ", mixer.floats.Select(f => f.Key + " " + f.Value)));
+        text.AppendLine($"mixer snapshot {mixer.current.name}, " + string.Join(", ", mixer.floats.Select(f => f.Key + " " + f.Value)));
         var cinematicBloom = Cinematic.cinematicCam != null ? OnOff(Cinematic.cinematicCam.GetComponent<Bloom>().enabled) : "gone";
         text.AppendLine($"quality level {QualitySettings.GetQualityLevel()}, bloom main {OnOff(camera.GetComponent<Bloom>().enabled)}, bloom cinematic {cinematicBloom}");
-        var materials = GameObject.Find("World").GetComponent<CurveModifier>().mat;
         var snow = materials.OfType<ProceduralMaterial>().First();
         text.AppendLine($"curvature {(materials[0].vectors.TryGetValue("_Curvature", out var curvature) ? curvature.ToString() : "none")}, snow {snow.floats.GetValueOrDefault("Snow_Strength")} (rebuilt {snow.rebuilds}x)");
         text.AppendLine($"fps label \"{GUI.lastLabel}\", vibrations {Handheld.vibrations}");
         text.AppendLine("prefs: " + string.Join(", ", PlayerPrefs.ints.Select(p => p.Key + " " + p.Value)));
+        float z = player.transform.position.z;
+        var ahead = new[] { "obstacle", "PowerUp", "Tunnel" }.SelectMany(GameObject.FindGameObjectsWithTag)
+            .Where(o => o.transform.position.z > z && o.transform.position.z < z + 40).OrderBy(o => o.transform.position.z);
+        text.AppendLine("ahead: " + string.Join(", ", ahead.Select(o => o.name + " " + o.transform.position)));
         text.AppendLine($"track pieces {LevelSpawner.Instance.spawnedLevels.Count(l => l != null)}, obstacles {GameObject.FindGameObjectsWithTag("obstacle").Length}, coins {GameObject.FindGameObjectsWithTag("coin").Length}, power-ups {GameObject.FindGameObjectsWithTag("PowerUp").Length}");
         return text.ToString();
     }
