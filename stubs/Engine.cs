@@ -94,11 +94,6 @@ namespace UnityEngine
         public static void Load(int index)
         {
             sceneToLoad = null;
-            if (index < 0 || index >= scenes.Count)
-            {
-                Console.WriteLine("Scene with build index " + index + " couldn't be loaded: it is not in the build settings");
-                return;
-            }
             foreach (var go in objects.ToArray())
             {
                 Kill(go);

@@ -141,9 +141,14 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // The scene is loaded at the end of the frame.
+        // The scene is loaded at the end of the frame; an index with no scene is reported at once.
         public static void LoadScene(int sceneBuildIndex)
         {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= Engine.scenes.Count)
+            {
+                System.Console.WriteLine("Scene with build index " + sceneBuildIndex + " couldn't be loaded: it is not in the build settings");
+                return;
+            }
             Engine.sceneToLoad = sceneBuildIndex;
         }
     }
