@@ -30,7 +30,8 @@ public class Host
     }
 
     /// <summary>
-    /// Sets up the device, the prefabs and build index 0 once, then loads the scene.
+    /// Sets up the device, the assets and build index 0 once, then loads the scene and runs its
+    /// first frame.
     /// </summary>
     public static void Start()
     {
@@ -41,14 +42,14 @@ public class Host
             Screen.width = 1080;
             Screen.height = 1920;
             SystemInfo.supportsGyroscope = true;
-            BuildPrefabs();
+            BuildAssets();
             Engine.scenes.Add(BuildScene);
         }
         Engine.Load(0);
         Engine.Frame();
     }
 
-    static void BuildPrefabs()
+    static void BuildAssets()
     {
         Engine.prefabs = true;
         var obstacle = new GameObject("Obstacle") { tag = "obstacle", layer = 8 };
