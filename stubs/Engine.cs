@@ -349,14 +349,8 @@ namespace UnityEngine
 
         static void Message((Collider a, Collider b) pair, string message)
         {
-            foreach (var c in pair.a.gameObject.components.ToArray())
-            {
-                Engine.Send(c, message, pair.b);
-            }
-            foreach (var c in pair.b.gameObject.components.ToArray())
-            {
-                Engine.Send(c, message, pair.a);
-            }
+            pair.a.gameObject.Broadcast(message, pair.b);
+            pair.b.gameObject.Broadcast(message, pair.a);
         }
     }
 }

@@ -179,14 +179,20 @@ namespace UnityEngine
             return go;
         }
 
-        public void SendMessage(string methodName, object value = null)
+        // Calls the message on every script of the object; false when none has it.
+        internal bool Broadcast(string methodName, object value)
         {
             bool received = false;
             foreach (var c in components.ToArray())
             {
                 received |= Engine.Send(c, methodName, value);
             }
-            if (!received)
+            return received;
+        }
+
+        public void SendMessage(string methodName, object value = null)
+        {
+            if (!Broadcast(methodName, value))
             {
                 Console.WriteLine("SendMessage " + methodName + " has no receiver!");
             }
