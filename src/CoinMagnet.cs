@@ -10,7 +10,7 @@ public class CoinMagnet : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Removing this component after five seconds ends the magnet, and OnDestroy then hides the
-        // sphere.
+        // sphere unless another magnet still runs.
         Destroy(this, 5f);
         powerUpSphere = transform.FindChild("PowerUpSphere").gameObject;
         if (powerUpSphere != null)
@@ -43,7 +43,8 @@ public class CoinMagnet : MonoBehaviour {
 
     void OnDestroy()
     {
-        if (powerUpSphere != null)
+        // A magnet picked up while this one runs keeps the sphere until it ends too.
+        if (powerUpSphere != null && GetComponents<CoinMagnet>().Length == 1)
         {
             powerUpSphere.SetActive(false);
         }

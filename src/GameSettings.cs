@@ -63,8 +63,8 @@ public class GameSettings
                     Cinematic.cinematicCam.GetComponent<Bloom>().enabled = false;
                 }
                 break;
-            // High leaves the Unity quality level as it was and only turns Bloom on.
             case Quality.High:
+                QualitySettings.SetQualityLevel(2);
                 CameraController.gameplayCamera.GetComponent<Bloom>().enabled = true;
                 if (Cinematic.cinematicCam != null)
                 {

@@ -47,7 +47,7 @@ public class GyroInputHandler : MonoBehaviour
 
         if (GameSettings.InputType == InputType.Gyroscope)
         {
-            rotationZ = Input.gyro.attitude.eulerAngles.z - initialOffset.eulerAngles.z;
+            rotationZ = Mathf.DeltaAngle(initialOffset.eulerAngles.z, Input.gyro.attitude.eulerAngles.z);
             // Tilting must come back near neutral before another turn is allowed, so one long tilt
             // yields one lane change.
             if (rotationZ >= -4 && rotationZ <= 4)

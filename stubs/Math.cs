@@ -142,6 +142,13 @@ namespace UnityEngine
             return a + (b - a) * Clamp(t, 0, 1);
         }
 
+        // The shortest turn from current to target, from -180 to 180 degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = ((target - current) % 360 + 360) % 360;
+            return delta > 180 ? delta - 360 : delta;
+        }
+
         // Goes up from 0 to length and back down again as t grows.
         public static float PingPong(float t, float length)
         {

@@ -84,6 +84,11 @@ namespace UnityEngine
         {
             return gameObject.GetComponent<T>();
         }
+
+        public T[] GetComponents<T>()
+        {
+            return gameObject.components.OfType<T>().ToArray();
+        }
     }
 
     public class Behaviour : Component

@@ -202,6 +202,10 @@ public class JobTests
         Assert.Equal(Lane.Middle, CurrentLane);
         Run("tilt 50", "send UI RecalibrateGyroscope", "frames 1", "tilt 64", "frames 1");
         Assert.Equal(Lane.Left, CurrentLane);
+        Run("tilt 355", "send UI RecalibrateGyroscope", "frames 1", "tilt 5", "frames 1");
+        Assert.Equal(Lane.Left, CurrentLane);
+        Run("tilt 355", "frames 1", "tilt 340", "frames 1");
+        Assert.Equal(Lane.Middle, CurrentLane);
     }
 
     [Fact]
@@ -273,7 +277,10 @@ public class JobTests
         Assert.True(powerUp == null);
         Assert.True(sphere.activeSelf);
         Assert.Equal(4, GameManager.Instance.coins);
-        Run("frames 230");
+        Place(ObstacleCollection.GetRandomPowerUp(), 0, PlayerAt.position.z + 2);
+        Run("frames 235");
+        Assert.True(sphere.activeSelf);
+        Run("frames 30");
         Assert.False(sphere.activeSelf);
         Place(ObstacleCollection.GetRandomCoinChain(), 3, PlayerAt.position.z + 6);
         Run("frames 60");
@@ -396,7 +403,7 @@ public class JobTests
     {
         Run("send UI ChangeQuality -1", "send UI ChangeQuality -1");
         Assert.Equal("HIGH", Element<Text>("Options", "Quality").text);
-        Assert.Equal(0, QualitySettings.GetQualityLevel());
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
         Run("send UI ChangeInput -1");
         Assert.Equal("GYROSCOPE", Element<Text>("Options", "InputType").text);
         Run("send UI ChangeInput 1");
