@@ -119,7 +119,7 @@ namespace UnityEngine
             get { return new Vector3(Wrap(angles.x), Wrap(angles.y), Wrap(angles.z)); }
         }
 
-        static float Wrap(float degrees)
+        internal static float Wrap(float degrees)
         {
             return (degrees % 360 + 360) % 360;
         }
@@ -145,7 +145,7 @@ namespace UnityEngine
         // The shortest turn from current to target, from -180 to 180 degrees.
         public static float DeltaAngle(float current, float target)
         {
-            float delta = ((target - current) % 360 + 360) % 360;
+            float delta = Quaternion.Wrap(target - current);
             return delta > 180 ? delta - 360 : delta;
         }
 
