@@ -21,7 +21,7 @@ public class CurveModifier : MonoBehaviour {
         {
             actualCurveVector = curveVector;
             // PingPong sweeps x from -curveVector.x to +curveVector.x as the player moves forward;
-            // with x = 10, z = 25 gives 5 - 10 = -5.
+            // with x = 10, z = 25 gives 15 - 10 = 5.
             actualCurveVector.x = Mathf.PingPong(Player.currentPlayer.transform.position.z, curveVector.x * 2) - curveVector.x;
 
             foreach (Material m in mat)
