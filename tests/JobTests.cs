@@ -88,7 +88,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_LaunchShowsTheMainMenuWithTheSavedSettingsAndMenuMusic()
+    public void LaunchShowsTheMainMenuWithTheSavedSettingsAndMenuMusic()
     {
         Assert.Equal(GameState.MainMenu, State);
         Assert.Equal(new[] { "MainMenu" }, ActivePanels());
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_StartGamePlaysTheCinematicThenStartsTheRun()
+    public void StartGamePlaysTheCinematicThenStartsTheRun()
     {
         Run("send UI StartGame", "frames 1");
         Assert.Equal(GameState.Cinematic, State);
@@ -124,7 +124,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_TheRunScoresTenthsOfSecondsTimesTheMultiplierAndTheCameraFollowsForward()
+    public void TheRunScoresTenthsOfSecondsTimesTheMultiplierAndTheCameraFollowsForward()
     {
         Play();
         var camera = CameraController.gameplayCamera.transform;
@@ -146,7 +146,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_KeysMoveOneLaneNeverPastTheEdgesAndTheEnemyFollowsLater()
+    public void KeysMoveOneLaneNeverPastTheEdgesAndTheEnemyFollowsLater()
     {
         Play();
         Run("key D");
@@ -166,7 +166,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_TapsAndSidewaysSwipesChangeLaneAndAnUpwardSwipeJumps()
+    public void TapsAndSidewaysSwipesChangeLaneAndAnUpwardSwipeJumps()
     {
         Play();
         Run("touch 900 900 900 900");
@@ -183,7 +183,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_GyroscopeRollAndAccelerometerTiltChangeLane()
+    public void GyroscopeRollAndAccelerometerTiltChangeLane()
     {
         Run("send UI ChangeInput 1");
         Play();
@@ -209,7 +209,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_JumpRisesAndLandsAndIsRefusedInTheAir()
+    public void JumpRisesAndLandsAndIsRefusedInTheAir()
     {
         Play();
         Run("key W", "frames 20");
@@ -224,7 +224,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_EachCoinAddsACoinAndMultiplierRaisesThePitchAndTheSpeed()
+    public void EachCoinAddsACoinAndMultiplierRaisesThePitchAndTheSpeed()
     {
         Play();
         Place(ObstacleCollection.GetRandomCoinChain(), 0, PlayerAt.position.z + 2);
@@ -254,7 +254,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_LaneChangesAreIgnoredInsideATunnel()
+    public void LaneChangesAreIgnoredInsideATunnel()
     {
         Play();
         Teleport(235);
@@ -266,7 +266,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_ThePowerUpPullsInNearbyCoinsForFiveSeconds()
+    public void ThePowerUpPullsInNearbyCoinsForFiveSeconds()
     {
         Play();
         var sphere = PlayerAt.FindChild("PowerUpSphere").gameObject;
@@ -288,7 +288,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_TheTrackIsSpawnedAheadWithObstaclesCoinsAndACleanerBehind()
+    public void TheTrackIsSpawnedAheadWithObstaclesCoinsAndACleanerBehind()
     {
         Play();
         float z = PlayerAt.position.z + 60;
@@ -318,7 +318,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_CaughtEndsTheRunSavesTheCoinsAndShowsTheTexts()
+    public void CaughtEndsTheRunSavesTheCoinsAndShowsTheTexts()
     {
         PlayerPrefs.SetInt("Coins", 5);
         Play();
@@ -349,7 +349,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_PauseStopsTimeUnderThePausePanelAndResumeGoesOn()
+    public void PauseStopsTimeUnderThePausePanelAndResumeGoesOn()
     {
         Play();
         Run("send UI Pause", "frames 2");
@@ -364,7 +364,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_OptionsChangeAndSaveQualityInputVibrationAndVolumes()
+    public void OptionsChangeAndSaveQualityInputVibrationAndVolumes()
     {
         Run("send UI OpenOptions", "frames 1");
         Assert.Equal(new[] { "Options" }, ActivePanels());
@@ -415,7 +415,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_ShopShowsTheSavedCoinsAndCreditsItsPanel()
+    public void ShopShowsTheSavedCoinsAndCreditsItsPanel()
     {
         PlayerPrefs.SetInt("Coins", 42);
         Run("send UI OpenShop", "frames 1");
@@ -427,7 +427,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_RestartReloadsIntoANewRunAndMainMenuIntoTheMenu()
+    public void RestartReloadsIntoANewRunAndMainMenuIntoTheMenu()
     {
         Play();
         RunUntilCaught();
@@ -446,13 +446,13 @@ public class JobTests
     }
 
     [Fact]
-    public void J17_TheFpsLabelShowsTheSmoothedFrameTime()
+    public void TheFpsLabelShowsTheSmoothedFrameTime()
     {
         Assert.Contains("fps label \"20.0 ms (50 fps)\"", Host.Run("frames 100") + Host.Run("show"));
     }
 
     [Fact]
-    public void J18_UpdateSnowSetsTheProceduralMaterialsOnly()
+    public void UpdateSnowSetsTheProceduralMaterialsOnly()
     {
         Run("send World UpdateSnow 0.5");
         var materials = GameObject.Find("World").GetComponent<CurveModifier>().mat;
@@ -462,7 +462,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J19_LoadSceneLoadsABuildIndexAndRefusesAMissingOne()
+    public void LoadSceneLoadsABuildIndexAndRefusesAMissingOne()
     {
         var first = GameManager.Instance;
         Run("send UI LoadScene 3", "frames 1");
