@@ -9,16 +9,16 @@ public class InputManager : MonoBehaviour
     private bool tappedLeft, tappedRight;
     private bool swippedRight;
     private bool swippedLeft;
-    private bool coroutineStarted;
+    private bool handlingGesture;
 
     private float minSwipeDist = 20f;
     private float minRatio = 2.5f;
-    private string temp = string.Empty;
+    private string gestureError = string.Empty;
     // Update is called once per frame
     void Update()
     {
         // Reads only the first touch.
-        if (Input.touchCount > 0 && !coroutineStarted)
+        if (Input.touchCount > 0 && !handlingGesture)
         {
             try
             {
@@ -26,7 +26,7 @@ public class InputManager : MonoBehaviour
             }
             catch (System.Exception ex)
             {
-                temp = ex.Message;
+                gestureError = ex.Message;
             }
 
         }
@@ -41,7 +41,7 @@ public class InputManager : MonoBehaviour
     void OnGesture()
     {
         currentTouch = Input.GetTouch(0);
-        coroutineStarted = true;
+        handlingGesture = true;
 
         if (currentTouch.phase == TouchPhase.Began)
         {
@@ -95,7 +95,7 @@ public class InputManager : MonoBehaviour
             }
         }
 
-        coroutineStarted = false;
+        handlingGesture = false;
     }
 
     protected void ResetGestures()

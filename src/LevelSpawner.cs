@@ -15,7 +15,7 @@ public class LevelSpawner : MonoBehaviour
     public int coinFrequency;
     public int powerUpFrequency;
 
-    private WaitForFixedUpdate WaitForNextFrame;
+    private WaitForFixedUpdate wait;
 
     void Awake()
     {
@@ -25,7 +25,7 @@ public class LevelSpawner : MonoBehaviour
 
     void Start()
     {
-        WaitForNextFrame = new WaitForFixedUpdate();
+        wait = new WaitForFixedUpdate();
         spawnedLevels.Add(GameObject.FindGameObjectWithTag("StartLevel"));
         count++;
     }
@@ -37,13 +37,13 @@ public class LevelSpawner : MonoBehaviour
         if (Player.currentPlayer.transform.position.z > (count - 1)*100)
         {
             // Cycles the first five prefabs in order, so LevelPrefabs needs at least five entries.
-            int value = count % 5;
+            int prefabIndex = count % 5;
 
-            Vector3 prefabPosition = LevelPrefabs[value].transform.position;
+            Vector3 prefabPosition = LevelPrefabs[prefabIndex].transform.position;
             prefabPosition.z = count*100;
             
             var level =
-                Instantiate(LevelPrefabs[value], prefabPosition, LevelPrefabs[value].transform.rotation) as GameObject;
+                Instantiate(LevelPrefabs[prefabIndex], prefabPosition, LevelPrefabs[prefabIndex].transform.rotation) as GameObject;
             spawnedLevels.Add(level);
             // Combines the new piece for static batching right after it spawns.
             StaticBatchingUtility.Combine(level);
@@ -70,8 +70,8 @@ public class LevelSpawner : MonoBehaviour
 
             Vector3 firstPosition = new Vector3(section * laneXOffset, 0, 
                 count * 100 + 50);
-            GameObject coin1 = ObstacleCollection.GetRandomPowerUp();
-            Instantiate(coin1, firstPosition, coin1.transform.rotation);
+            GameObject powerUp = ObstacleCollection.GetRandomPowerUp();
+            Instantiate(powerUp, firstPosition, powerUp.transform.rotation);
 
 
         }
@@ -111,7 +111,7 @@ public class LevelSpawner : MonoBehaviour
                 }
             }
             // Spreads spawning over physics steps to avoid a spike on one frame.
-            yield return WaitForNextFrame;
+            yield return wait;
         }      
     }
 
@@ -147,7 +147,7 @@ public class LevelSpawner : MonoBehaviour
                 }
                 // Only rows past the first 15 units wait, so the skipped early rows take no
                 // frames.
-                yield return WaitForNextFrame;
+                yield return wait;
             }
         }
     }
