@@ -44,7 +44,7 @@ public class Cinematic : MonoBehaviour {
         actualCamera.GetComponent<AudioListener>().enabled = true;
         actualCamera.transform.FindChild("Clouds").gameObject.SetActive(true);
         GamePlaySnapshot.TransitionTo(0f);
-        enemy.GetComponent<Enemy>().ResetZCoordinate();
+        enemy.ResetZCoordinate();
         curveMod.enabled = true;
         gamePlayUI.SetActive(true);
         GameManager.Instance.SetGameState(GameState.Playing);

@@ -47,10 +47,8 @@ public class Enemy : MonoBehaviour
             // Playing so the intro can stage its own distance.
             if (player.transform.position.z - transform.position.z > 5)
             {
-                {
-                    if(GameManager.Instance.GetCurrentGameState() == GameState.Playing)
-                    transform.position = new Vector3(player.transform.position.x, 0, player.transform.position.z - 5);
-                }
+                if(GameManager.Instance.GetCurrentGameState() == GameState.Playing)
+                transform.position = new Vector3(player.transform.position.x, 0, player.transform.position.z - 5);
             }
         }
     }

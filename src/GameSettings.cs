@@ -35,10 +35,8 @@ public class GameSettings
 
     public static void toggleVibrations(bool enable)
     {
-        {
-            Vibration_Enabled = enable;
-            PlayerPrefs.SetInt("Vibration", enable ? 1 : 0); 
-        };
+        Vibration_Enabled = enable;
+        PlayerPrefs.SetInt("Vibration", enable ? 1 : 0); 
     }
 
     public static void UpdateQualitySettings()
@@ -80,7 +78,7 @@ public class GameSettings
         // checks.
         QualitySetting = (Quality)PlayerPrefs.GetInt("Quality",1);
         InputType = (InputType) PlayerPrefs.GetInt("InputType", 0);
-        Vibration_Enabled = PlayerPrefs.GetInt("Vibration", 1) == 1 ? true : false;
+        Vibration_Enabled = PlayerPrefs.GetInt("Vibration", 1) == 1;
         UpdateQualitySettings();
         // Needs UIHandler.Instance to exist, so this must run after scene Awake calls.
         UIHandler.Instance.UpdateOptionsUI();
@@ -88,38 +86,35 @@ public class GameSettings
 
     public static void ChangeInput(int value)
     {
+        int input = (int)InputType + value;
+        // Without a gyroscope only the first two input types cycle, so Gyroscope is skipped.
+        if (SystemInfo.supportsGyroscope)
         {
-            int input = (int)InputType + value;
-            // Without a gyroscope only the first two input types cycle, so Gyroscope is skipped.
-            if (SystemInfo.supportsGyroscope)
+            if (input > 2)
             {
-                if (input > 2)
-                {
-                    input = 0;
-                }
-
-                if (input < 0)
-                {
-                    input = 2;
-                }
-            }
-            else
-            {
-                if (input > 1)
-                {
-                    input = 0;
-                }
-
-                if (input < 0)
-                {
-                    input = 1;
-                }
+                input = 0;
             }
 
-            InputType = (InputType) input;
-            PlayerPrefs.SetInt("InputType", input);
-            
+            if (input < 0)
+            {
+                input = 2;
+            }
+        }
+        else
+        {
+            if (input > 1)
+            {
+                input = 0;
+            }
+
+            if (input < 0)
+            {
+                input = 1;
+            }
         }
 
+        InputType = (InputType) input;
+        PlayerPrefs.SetInt("InputType", input);
+        
     }
 }

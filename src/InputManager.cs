@@ -134,6 +134,6 @@ public class InputManager : MonoBehaviour
 
     public bool EnabledTouch()
     {
-        return GameSettings.InputType == InputType.Touch ? true : false;
+        return GameSettings.InputType == InputType.Touch;
     }
 }

@@ -43,7 +43,7 @@ public class LevelSpawner : MonoBehaviour
             prefabPosition.z = count*100;
             
             var level =
-                Instantiate(LevelPrefabs[prefabIndex], prefabPosition, LevelPrefabs[prefabIndex].transform.rotation) as GameObject;
+                Instantiate(LevelPrefabs[prefabIndex], prefabPosition, LevelPrefabs[prefabIndex].transform.rotation);
             spawnedLevels.Add(level);
             // Combines the new piece for static batching right after it spawns.
             StaticBatchingUtility.Combine(level);
