@@ -17,13 +17,13 @@ public class GameSettings
         int quality = (int) QualitySetting;
         quality += value;
 
-        if (quality > 2)
+        if (quality > (int)Quality.High)
         {
-            quality = 0;
+            quality = (int)Quality.Low;
         }
-        if (quality < 0)
+        if (quality < (int)Quality.Low)
         {
-            quality = 2;
+            quality = (int)Quality.High;
         }
         QualitySetting = (Quality)quality;
 
@@ -74,10 +74,9 @@ public class GameSettings
 
     public static void LoadUserPrefs()
     {
-        // Defaults to 1 (Medium) and Touch on first run; the stored ints are cast without range
-        // checks.
-        QualitySetting = (Quality)PlayerPrefs.GetInt("Quality",1);
-        InputType = (InputType) PlayerPrefs.GetInt("InputType", 0);
+        // Defaults to Medium and Touch on first run; the stored ints are cast without range checks.
+        QualitySetting = (Quality)PlayerPrefs.GetInt("Quality",(int)Quality.Medium);
+        InputType = (InputType) PlayerPrefs.GetInt("InputType", (int)InputType.Touch);
         Vibration_Enabled = PlayerPrefs.GetInt("Vibration", 1) == 1;
         UpdateQualitySettings();
         // Needs UIHandler.Instance to exist, so this must run after scene Awake calls.
@@ -90,26 +89,26 @@ public class GameSettings
         // Without a gyroscope only the first two input types cycle, so Gyroscope is skipped.
         if (SystemInfo.supportsGyroscope)
         {
-            if (input > 2)
+            if (input > (int)InputType.Gyroscope)
             {
-                input = 0;
+                input = (int)InputType.Touch;
             }
 
-            if (input < 0)
+            if (input < (int)InputType.Touch)
             {
-                input = 2;
+                input = (int)InputType.Gyroscope;
             }
         }
         else
         {
-            if (input > 1)
+            if (input > (int)InputType.Accelerometer)
             {
-                input = 0;
+                input = (int)InputType.Touch;
             }
 
-            if (input < 0)
+            if (input < (int)InputType.Touch)
             {
-                input = 1;
+                input = (int)InputType.Accelerometer;
             }
         }
 
